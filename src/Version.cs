@@ -1,5 +1,7 @@
 using System;
 
+[assembly: System.Reflection.AssemblyVersion(Version.VersionString)]
+
 internal static class Version
 {
     /// <summary>
