@@ -22,7 +22,7 @@ namespace RevitAddIn.Tests
         public SyraTixTests()
         {
             Registry.LocalMachine.DeleteSubKeyTree(@"Software\SyraTix", false);
-            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Wow6432Node", false);
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Wow6432Node\SyraTix", false);
         }
 
         [Fact]
