@@ -44,11 +44,11 @@ namespace RevitAddIn
             }
 
             // The class name string must be the full type name of a command in this assembly.
-            // Button names must be unique within the panel.
-            PushButton dbSettingsButton = panel.AddItem(new PushButtonData("DBSettings", "Settings", thisAssemblyPath, "RevitAddIn.SyraTixSettingsCmd")) as PushButton;
+            // Button names must be unique within the panel, so a button already there is reused.
+            PushButton dbSettingsButton = (panel.GetItems().FirstOrDefault(x => x.Name == "DBSettings") ?? panel.AddItem(new PushButtonData("DBSettings", "Settings", thisAssemblyPath, "RevitAddIn.SyraTixSettingsCmd"))) as PushButton;
             dbSettingsButton.ToolTip = "SyraTix Settings";
 
-            PushButton exportButton = panel.AddItem(new PushButtonData("exportToDB", "Open", thisAssemblyPath, "RevitAddIn.SyraTixExportCmd")) as PushButton;
+            PushButton exportButton = (panel.GetItems().FirstOrDefault(x => x.Name == "exportToDB") ?? panel.AddItem(new PushButtonData("exportToDB", "Open", thisAssemblyPath, "RevitAddIn.SyraTixExportCmd"))) as PushButton;
             exportButton.ToolTip = "Open in SyraTix";
 
             // Both buttons are already on the panel at this point. If an image or the install
@@ -109,7 +109,10 @@ namespace RevitAddIn
                 }
             }
 
-            return (string)regKey.GetValue("Path");
+            using (regKey)
+            {
+                return (string)regKey.GetValue("Path");
+            }
         }
     }
 
@@ -307,7 +310,7 @@ namespace RevitAddIn
                     string filename = SyraTixPanel.GetDBProgramFolder() + @"\SyraTix.exe";
 
                     string arguments = "<revit> " + name;
-                    System.Diagnostics.Process.Start(filename, arguments);
+                    System.Diagnostics.Process.Start(filename, arguments)?.Dispose();
                 }
             }
             catch (Exception ex)

@@ -99,10 +99,13 @@ namespace Autodesk.Revit.UI
     {
         internal PushButton(PushButtonData data)
         {
+            Name = data.Name;
             ItemText = data.Text;
             AssemblyName = data.AssemblyName;
             ClassName = data.ClassName;
         }
+
+        public string Name { get; }
 
         public string ItemText { get; }
 
