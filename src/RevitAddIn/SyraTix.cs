@@ -80,10 +80,10 @@ namespace RevitAddIn
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show("DBRevitPlugin failed: " + ex.Message);
-                return Autodesk.Revit.UI.Result.Failed;
+                return Result.Failed;
             }
 
-            return Autodesk.Revit.UI.Result.Succeeded;
+            return Result.Succeeded;
         }
 
 
@@ -136,7 +136,7 @@ namespace RevitAddIn
             settingsDialog.Load(interchangePath);
             settingsDialog.AdvancedTabVisibility = Visibility.Visible;
             settingsDialog.ShowDialog();
-            if (settingsDialog.DialogResult.GetValueOrDefault() && settingsDialog.DialogResult.HasValue)
+            if (settingsDialog.DialogResult == true)
             {
                 settingsDialog.Save(interchangePath);
                 result = Result.Succeeded;
@@ -159,8 +159,7 @@ namespace RevitAddIn
             // The "..\" climbs out of the temp folder. With a temp path of C:\U\Temp\, the result
             // resolves to C:\U\ plus the subfolder and id, which is beside Temp rather than inside
             // it.
-            string path = Path.GetTempPath() + @"..\SyraTix\Revit\" + id;
-            return path;
+            return Path.GetTempPath() + @"..\SyraTix\Revit\" + id;
         }
     }
 
@@ -310,7 +309,7 @@ namespace RevitAddIn
                     string filename = SyraTixPanel.GetDBProgramFolder() + @"\SyraTix.exe";
 
                     string arguments = "<revit> " + name;
-                    System.Diagnostics.Process.Start(filename, arguments)?.Dispose();
+                    Process.Start(filename, arguments)?.Dispose();
                 }
             }
             catch (Exception ex)
