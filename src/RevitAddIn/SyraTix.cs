@@ -74,8 +74,6 @@ namespace RevitAddIn
                 {
                     throw new Exception("couldn't locate settings button image file '" + settingsImagePath + "'");
                 }
-
-                dbSettingsButton.LargeImage = new BitmapImage(new Uri(settingsImagePath, UriKind.Absolute));
             }
             catch (Exception ex)
             {
