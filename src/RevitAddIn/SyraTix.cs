@@ -179,7 +179,7 @@ namespace RevitAddIn
                 }
                 // This id names the interchange folder and is also passed to the launched program.
                 // Both come from the same UniqueId, so they always match.
-                string name = activeDoc.ProjectInformation.UniqueId;
+                string projectId = activeDoc.ProjectInformation.UniqueId;
                 string path = ProjectUtils.GetInterchangePath(activeDoc);
 
                 // Export logic:
@@ -306,7 +306,7 @@ namespace RevitAddIn
                     // Started okay, launch program:
                     string filename = SyraTixPanel.GetDBProgramFolder() + @"\SyraTix.exe";
 
-                    string arguments = "<revit> " + name;
+                    string arguments = "<revit> " + projectId;
                     Process.Start(filename, arguments)?.Dispose();
                 }
             }
