@@ -238,14 +238,14 @@ namespace RevitAddIn
                             }
                             else
                             {
-                                gbXMLExportComplexity[] complexities = new gbXMLExportComplexity[5]
-            {
-                gbXMLExportComplexity.Simple,
-                gbXMLExportComplexity.SimpleWithShading,
-                gbXMLExportComplexity.Complex,
-                gbXMLExportComplexity.ComplexWithShading,
-                gbXMLExportComplexity.ComplexWithShadingAndMullions
-            };
+                                gbXMLExportComplexity[] complexities = new gbXMLExportComplexity[]
+                                {
+                                    gbXMLExportComplexity.Simple,
+                                    gbXMLExportComplexity.SimpleWithShading,
+                                    gbXMLExportComplexity.Complex,
+                                    gbXMLExportComplexity.ComplexWithShading,
+                                    gbXMLExportComplexity.ComplexWithShadingAndMullions
+                                };
 
                                 // All three options start off. The switch switches on only the
                                 // ones each complexity level needs; for example, SimpleWithShading
